@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class SineMotion : MonoBehaviour
+{
+    public float amplitudeX = 2;
+    public float omegaX = 1;
+    float index = 0;
+    public void Update()
+    {
+        index += Time.deltaTime;
+        SetX(amplitudeX * Mathf.Sin(omegaX * index));
+    }
+
+    public void SetX(float x)
+    {
+        Vector2 localPosition = transform.localPosition;
+        localPosition.x = x;
+        transform.localPosition = localPosition;
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections;
+using UnityEngine;
+
+public class SortingLayerChanger : MonoBehaviour
+{
+    public string LayerName;
+    public int LayerOrder;
+
+    [ContextMenu("Set Layers")]
+    public void SetLayers()
+    {
+        Renderer rend = GetComponent<Renderer>();
+        rend.sortingLayerName = LayerName;
+        rend.sortingOrder = LayerOrder;
+    }
+
+    public IEnumerator Start()
+    {
+        Renderer rend;
+
+        while ((rend = GetComponent<Renderer>()) == null)
+        {
+            yield return null;
+        }
+
+        SetLayers();
+    }
+}
