@@ -1,8 +1,8 @@
 /*
  * Drives the session flow: intro menu, level selection, additive loading of a level scene,
  * goal-colour progression and the victory message. A loaded level's LevelSettings calls back
- * through the shared Instance to set the first goal and the gem display. Win and UpdateGemColors
- * advance currentGoalColorIndex through that level's GoalColors. After the last goal, ShowText
+ * through the shared Instance to set the first goal and the gem display. Win advances
+ * currentGoalColorIndex through that level's GoalColors. After the last goal, ShowText
  * fades a message, and its callback unloads the level and reopens level selection.
  */
 using System.Collections;
@@ -216,13 +216,6 @@ public class GameController : MonoBehaviour {
 			}
 		}
 
-		// Set next color
-		if (currentGoalColorIndex < settings.GoalColors.Length - 1) {
-			// Continue to next goal
-			currentGoalColorIndex++;
-			// Advances the goal while a later colour remains and shows it as the unlit goal.
-			SetGoalMode (false, settings.GoalColors [currentGoalColorIndex]);
-		}
 	}
 	/// <summary>
 	/// Fades the text in over 0.5 s, then waits duration, fades it out over 0.7 s, clears it and
