@@ -26,7 +26,7 @@ public class ComponentTests
     }
 
     /// <summary>Calls the method that carries the editor's context menu item of that name.</summary>
-    static void ContextMenu(object target, string item) =>
+    internal static void ContextMenu(object target, string item) =>
         target.GetType().GetMethods().Single(m => m.GetCustomAttribute<ContextMenuAttribute>()?.itemName == item).Invoke(target, null);
 
     [Fact]
