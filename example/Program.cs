@@ -16,7 +16,7 @@ public static class Program
         Start();
         Console.WriteLine(Screen());
         for (string line; (line = Console.ReadLine()) != null;)
-            Console.WriteLine(Do(line) ? Screen() : "unknown command: " + line + " (play, level N, menu, key R|G|B, drag STEPS DX, wait SECONDS)");
+            Console.WriteLine(Do(line) ? Screen() : $"not done: {line} (commands: play, level N, menu, key R|G|B, drag STEPS DX, wait SECONDS; a button must be shown)");
     }
 
     /// <summary>Registers the scenes, loads the main one and runs its first frame.</summary>
