@@ -122,7 +122,7 @@ public static class Scenes
         Circle(Make("Front", 0.3f, 0, mirror.transform, "Mirror"), 0.15f);
         Circle(Make("Back", -0.3f, 0, mirror.transform, "MirrorBack"), 0.15f);
 
-        Element("Prism", -3, -1.344f, 90, "Prism", 0.4f);
+        Element("Prism", -3, -1.344f, 45, "Prism", 0.4f);
         Element("Gate", 3, 0.5f, 0, "Untagged", 0.3f, 0, 90);
 
         var speaker = Add<Speaker>("Speaker", 3, 2);

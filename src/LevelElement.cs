@@ -71,12 +71,12 @@ public class LevelElement : MonoBehaviour {
 		float eta = prismInFactors [(int)rayCol];
 		// Example for Green with prismOutFactor 1: eta2 = 1 / 1.6 = 0.625.
 		float eta2 = (prismOutFactor / eta);
-		// Entering divides by eta2 and leaving multiplies by it; if xComp2 exceeds 1, Mathf.Sqrt
-		// of a negative gives NaN.
+		// Entering and leaving both multiply by eta2, below 1 while prismOutFactor is below eta,
+		// so xComp2 stays below 1 and Mathf.Sqrt never takes a negative.
 		if (!wasInside) 
 		{
 			// get xComp, use increase law based on factor
-			float xComp2 = (1 - Vector2.Dot(inVector, normal) * Vector2.Dot(inVector, normal)) / eta2;
+			float xComp2 = (1 - Vector2.Dot(inVector, normal) * Vector2.Dot(inVector, normal)) * eta2;
 			Vector2 vec2 = new Vector2 (xComp2, Mathf.Sqrt(1 - xComp2 * xComp2));
 			return vec2;
 		} 

@@ -186,6 +186,11 @@ public class RayShooter : MonoBehaviour
         {
             currentPowerLevel = (int)chosenColor.Value + 1;
         }
+        if (dragging)
+        {
+            dragging = false;
+            StopCoroutine(visualizerRoutine);
+        }
         visualizer.numPositions = 0;
         LightRay ray = Instantiate(rayPrefab).GetComponent<LightRay>();
         ray.transform.position = this.transform.position;

@@ -174,7 +174,7 @@ public class Utils
             {
                 if (onChange != null)
                 {
-                    onChange(dt / duration);
+                    onChange(Mathf.Sqrt(dt / duration));
                 }
                 yield return new WaitForEndOfFrame();
                 dt = Time.time - t;
@@ -209,7 +209,7 @@ public class Utils
             {
                 if (onChange != null)
                 {
-                    onChange(dt / duration);
+                    onChange(Mathf.Sqrt(dt / duration));
                 }
                 yield return new WaitForEndOfFrame();
                 dt = Time.unscaledTime - t;

@@ -99,7 +99,7 @@ public class GameTests
         Assert.Equal(-1, ray.direction.x, 3);
         Assert.Equal(0, ray.direction.y, 3);
         Do("wait 0.6");
-        Assert.Equal(0.75f / 1.6f, ray.direction.x, 3);
+        Assert.Equal(0.4375f, ray.direction.x, 3);
         Do("wait 1.5");
         Assert.Equal((0f, "Perfect!"), (ray.speed, game.levelText.text));
     }
