@@ -52,17 +52,17 @@ public class LevelElement : MonoBehaviour {
 		float startAng = transform.eulerAngles.z;
 		// LerpAngle takes the shorter way round, so 350 to 10 passes through 0 rather than 180.
 		yield return StartCoroutine(Utils.DoOverTime(0.5f, (dt) => {
-			Vector3 tmp = transform.eulerAngles;
-			tmp.z = Mathf.LerpAngle(startAng, degree, dt);
-			transform.eulerAngles = tmp;
+			Vector3 eulers = transform.eulerAngles;
+			eulers.z = Mathf.LerpAngle(startAng, degree, dt);
+			transform.eulerAngles = eulers;
 		}));
 
 		// Finish rotation
-		Vector3 vec2 = transform.eulerAngles;
+		Vector3 finalEulers = transform.eulerAngles;
 		// Snaps exactly to the target so the final angle does not depend on the last interpolation
 		// step.
-		vec2.z = degree;
-		transform.eulerAngles = vec2;
+		finalEulers.z = degree;
+		transform.eulerAngles = finalEulers;
 	}
 
 	// Refraction (used by prism)

@@ -17,15 +17,15 @@ public class LevelSelect : MonoBehaviour {
         initialized = true;
         for (int i = 1; i < SceneManager.sceneCountInBuildSettings; i++) {
             print(i);
-            GameObject levelButtion = Instantiate(levelButtonItem);
-            levelButtion.transform.SetParent(levelButtonItem.transform.parent, false);
-            levelButtion.GetComponentInChildren<Text>().text = i + "";
-            Button levelButton = levelButtion.GetComponent<Button>();
+            GameObject levelButtonObject = Instantiate(levelButtonItem);
+            levelButtonObject.transform.SetParent(levelButtonItem.transform.parent, false);
+            levelButtonObject.GetComponentInChildren<Text>().text = i + "";
+            Button levelButton = levelButtonObject.GetComponent<Button>();
             // A per-iteration copy; capturing i itself would make every button report the loop's
             // final value.
             int level = i;
             levelButton.onClick.AddListener(() => { GameController.Instance.OnLevelSelected(level); });
-            levelButtion.SetActive(true);
+            levelButtonObject.SetActive(true);
         }
     }
 }

@@ -4,11 +4,11 @@ public class SineMotion : MonoBehaviour
 {
     public float amplitudeX = 2;
     public float omegaX = 1;
-    float index = 0;
+    float elapsedTime = 0;
     public void Update()
     {
-        index += Time.deltaTime;
-        SetX(amplitudeX * Mathf.Sin(omegaX * index));
+        elapsedTime += Time.deltaTime;
+        SetX(amplitudeX * Mathf.Sin(omegaX * elapsedTime));
     }
 
     public void SetX(float x)
