@@ -132,9 +132,7 @@ public class GameController : MonoBehaviour {
 		{
 			GoalOn.color = new Color (1f, 1f, 1f, 0f);
 			GoalRay.color = new Color (1f, 1f, 1f, 0f);
-			Color norm = Config.RayColors [(int)rayCol];
-			Color col = norm * 0.6f;
-			GoalOffGlow.color = col;
+			GoalOffGlow.color = Config.RayColors [(int)rayCol] * 0.6f;
 			currentGoalColor = rayCol;
 		}
 

@@ -77,14 +77,12 @@ public class LevelElement : MonoBehaviour {
 		{
 			// get xComp, use increase law based on factor
 			float xComp2 = (1 - Vector2.Dot(inVector, normal) * Vector2.Dot(inVector, normal)) * eta2;
-			Vector2 vec2 = new Vector2 (xComp2, Mathf.Sqrt(1 - xComp2 * xComp2));
-			return vec2;
+			return new Vector2 (xComp2, Mathf.Sqrt(1 - xComp2 * xComp2));
 		} 
 		else 
 		{
 			float xComp2 = (1 - Vector2.Dot (inVector, normal) * Vector2.Dot (inVector, normal)) * eta2;
-			Vector2 vec = new Vector2 (xComp2, Mathf.Sqrt (1 - xComp2 * xComp2));
-			return vec;
+			return new Vector2 (xComp2, Mathf.Sqrt (1 - xComp2 * xComp2));
 		}
 	}
 

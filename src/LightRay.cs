@@ -49,7 +49,6 @@ public class LightRay : MonoBehaviour
         else if (other.CompareTag("Mirror"))
         {
             print("Collide with mirror!");
-            Vector2 point = transform.position;
             float angle = other.transform.parent.localEulerAngles.z;
             Vector2 mirrorDir = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
             Vector2 outDir = Vector2.Reflect(direction, mirrorDir);

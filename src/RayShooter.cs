@@ -93,10 +93,8 @@ public class RayShooter : MonoBehaviour
         int visPositions = Mathf.RoundToInt(deltaY / visualizerYSpeed);
         for (int i = 0; i < visPositions; ++i)
         {
-            Vector2 pos;
-            pos = new Vector2();
-            float ab = ((float)i / (float)visPositions);
-            float ft = Mathf.Sqrt(ab);
+            Vector2 pos = new Vector2();
+            float ft = Mathf.Sqrt((float)i / visPositions);
             pos.x = Mathf.SmoothStep(lastPoint.x, currentPosition.x, ft);
             pos.y = (currentPosition.y - visualizer.transform.position.y);
 

@@ -16,9 +16,7 @@ public class SortingLayerChanger : MonoBehaviour
 
     public IEnumerator Start()
     {
-        Renderer rend;
-
-        while ((rend = GetComponent<Renderer>()) == null)
+        while (GetComponent<Renderer>() == null)
         {
             yield return null;
         }
