@@ -121,7 +121,7 @@ public class GameController : MonoBehaviour {
 		if (isOn)
 		{
 			Color from = new Color (1f, 1f, 1f, 0f);
-			Color to = new Color (1f, 1f, 1f, 1f);
+			Color to = Color.white;
 
 			StartCoroutine(Utils.CrossFade (from, to, 0.3f, (dcol) => {
 				GoalOn.color = dcol;

@@ -21,7 +21,7 @@ public class RayShooter : MonoBehaviour
     Coroutine visualizerRoutine;
     Vector2 visualizerInitPos;
     Vector2 lastPoint = Vector2.zero;
-    Color currentPowerColor = new Color(0,0,0,0);
+    Color currentPowerColor = Color.clear;
 
     bool cancelDrag = false;
     bool dragging = false;
@@ -155,7 +155,7 @@ public class RayShooter : MonoBehaviour
         }
         else
         {
-            currentPowerColor = new Color(0,0,0,0);
+            currentPowerColor = Color.clear;
         }
         powerBar.color = Color.Lerp(powerBar.color, currentPowerColor, Time.deltaTime * 4);
 
