@@ -1,4 +1,4 @@
-// Tests of the components a level designer attaches and of the public helpers (J11 to J17),
+// Tests of the components a level designer attaches and of the public helpers,
 // each run in the engine stand-in's frames in an empty main scene.
 using System.Collections;
 using System.Linq;
@@ -30,7 +30,7 @@ public class ComponentTests
         target.GetType().GetMethods().Single(m => m.GetCustomAttribute<ContextMenuAttribute>()?.itemName == item).Invoke(target, null);
 
     [Fact]
-    public void J11_GlowEasesScaleAndAlphaToMaxThenToMin()
+    public void GlowEasesScaleAndAlphaToMaxThenToMin()
     {
         var glow = Make<Glow>();
         glow.glowType = Glow.GlowType.Both;
@@ -51,7 +51,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J12_SpinnersTurnTheirObjects()
+    public void SpinnersTurnTheirObjects()
     {
         var fixedRate = Make<Rotator>();
         fixedRate.IsContinuos = true;
@@ -66,7 +66,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J13_SineMotionMovesAlongLocalX()
+    public void SineMotionMovesAlongLocalX()
     {
         var motion = Make<SineMotion>();
         motion.omegaX = 3;
@@ -77,7 +77,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J14_FollowLight2dCopiesItsTargetsPosition()
+    public void FollowLight2dCopiesItsTargetsPosition()
     {
         var follower = Make<FollowLight2d>();
         follower.toFollow = new GameObject("target");
@@ -87,7 +87,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J15_SortingLayerChangerWaitsForARendererAndServesItsContextMenu()
+    public void SortingLayerChangerWaitsForARendererAndServesItsContextMenu()
     {
         var changer = Make<SortingLayerChanger>();
         changer.LayerName = "Rays";
@@ -103,7 +103,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J16_UtilsEndOnTheirTargetsAndThenCallOnEnd()
+    public void UtilsEndOnTheirTargetsAndThenCallOnEnd()
     {
         var runner = Make<MonoBehaviour>();
         Transform a = runner.transform, b = new GameObject("b").transform, c = new GameObject("c").transform;
@@ -144,7 +144,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void J17_InitSenCosFillsTheTablesForWholeDegrees()
+    public void InitSenCosFillsTheTablesForWholeDegrees()
     {
         TablaSenoCoseno.initSenCos();
         float[] sines = TablaSenoCoseno.SenArray;

@@ -1,4 +1,4 @@
-// Tests of the game's jobs (J1 to J10) and of the rules they rest on, run as a player runs them:
+// Tests of the game's jobs and of the rules they rest on, run as a player runs them:
 // through the example host's scenes and commands, in the engine stand-in's frames.
 using System.Linq;
 using UnityEngine;
@@ -26,10 +26,10 @@ public class GameTests
     static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
 
     [Fact]
-    public void J1_StartShowsTheIntro() => Assert.Contains("shown: intro,\n", Program.Screen());
+    public void StartShowsTheIntro() => Assert.Contains("shown: intro,\n", Program.Screen());
 
     [Fact]
-    public void J2_PlayOpensTheLevelSelectOnceWithAButtonPerLevel()
+    public void PlayOpensTheLevelSelectOnceWithAButtonPerLevel()
     {
         Do("play");
         Assert.Contains("shown: level select [1 2],\n", Program.Screen());
@@ -41,7 +41,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_ALevelShowsItsFirstGoalAndTitleThenLetsThePlayerShoot()
+    public void ALevelShowsItsFirstGoalAndTitleThenLetsThePlayerShoot()
     {
         Do("play", "level 1");
         Assert.Contains("shown: in-level button,\n  level: 1; text \"Level 1\" alpha 0.00; goal Red, unlit; gems off white, off white, off white; shoot not allowed", Program.Screen());
@@ -57,7 +57,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_TheShakeSpeedPicksTheColourOfTheRayShotOnRelease()
+    public void TheShakeSpeedPicksTheColourOfTheRayShotOnRelease()
     {
         Do("play", "level 1", "wait 3");
         Transform visualizer = game.rayShooter.visualizer.transform;
@@ -81,7 +81,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_AReleasedKeyShootsARayOfItsColour()
+    public void AReleasedKeyShootsARayOfItsColour()
     {
         Do("key B");
         LightRay ray = Ray(Blue);
@@ -90,7 +90,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_ARayPassesTheFilterAndIsReflectedByTheMirrorAndBentByThePrismToTheGoal()
+    public void ARayPassesTheFilterAndIsReflectedByTheMirrorAndBentByThePrismToTheGoal()
     {
         Do("play", "level 2", "wait 3", "key G", "wait 0.2");
         LightRay ray = Ray(Green);
@@ -126,7 +126,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_EachGoalTakesOneHitInOrderAndTheLastEndsTheLevel()
+    public void EachGoalTakesOneHitInOrderAndTheLastEndsTheLevel()
     {
         Do("play", "level 1", "wait 3", "key G", "wait 2");
         Assert.Equal((Red, 0f), (game.currentGoalColor, Ray(Green).speed));
@@ -142,7 +142,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_TheInLevelButtonUnloadsTheLevelAndOpensTheMenu()
+    public void TheInLevelButtonUnloadsTheLevelAndOpensTheMenu()
     {
         Do("play", "level 1", "wait 1", "menu");
         Assert.Contains("shown: level select [1 2],\n  level: none; text hidden; goal hidden", Program.Screen());
@@ -150,7 +150,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_ChangeStateTurnsAnElementToItsNextAngleAndWrapsRound()
+    public void ChangeStateTurnsAnElementToItsNextAngleAndWrapsRound()
     {
         Do("play", "level 2");
         Transform mirror = Named<LevelElement>("Mirror").transform;
@@ -165,7 +165,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_APassingRayPlaysAClipButDoesNotRestartOneThatIsPlaying()
+    public void APassingRayPlaysAClipButDoesNotRestartOneThatIsPlaying()
     {
         Do("play", "level 2", "wait 3", "key G", "wait 0.1", "key G", "wait 0.3");
         LevelElement filter = Named<LevelElement>("Filter");
@@ -175,7 +175,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_TheSpeakerLoopsAndItsWavesTurnTheGate()
+    public void TheSpeakerLoopsAndItsWavesTurnTheGate()
     {
         Do("play", "level 2");
         Speaker speaker = Object.FindObjectOfType<Speaker>();
